@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SelbeRio.Android {
+	[ExecuteInEditMode]
+	public class NoCollider : MonoBehaviour {
+
+		void Awake () {
+		}
+		
+	}
+}
