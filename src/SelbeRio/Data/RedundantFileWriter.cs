@@ -95,7 +95,7 @@ namespace SelbeRio.Data {
             if (!success) {
                 if (retryCount <= MAX_RETRY_COUNT) {
                     Debug.LogWarning("Write to: " + path + " failed temporaraly, will retry next frame.(retry count: " + retryCount + ")");
-                    writes.Add(new DelayedWriteReference(StartCoroutine(DelayWrite(path, contents, testJSON, encrypted, retryCount + 1)), path));
+                    writes.Add(new DelayedWriteReference(StartCoroutine(DelayWrite(path, encrypted ? crypto.Decrypt(contents) : contents, testJSON, encrypted, retryCount + 1)), path));
                 } else {
                     Debug.LogError("Write to: " + path + " failed permenantly!");
                 }

@@ -65,7 +65,7 @@ namespace SelbeRio.Sound {
 				getLayerByName (BACKGROUND).Volume = volumeSettings.backgroundVolume;
 			if (type == Data.SettingsType.SFX_VOLUME)
 				getLayerByName (SFX).Volume = volumeSettings.sfxVolume;
-			if (type == Data.SettingsType.BACKGROUND_VOLUME)
+			if (type == Data.SettingsType.VOICE_VOLUME)
 				getLayerByName (VOICE).Volume = volumeSettings.voiceVolume;
 		}
 

@@ -77,9 +77,9 @@ namespace SelbeRio.Standalone {
 
 		private IEnumerator WaitFor() {
 
-			while (Update () == false) {
+			do {
 				yield return new WaitForEndOfFrame ();
-			}
+			} while (Update () == false);
 		}
 
 		/// <summary>

@@ -1,0 +1,116 @@
+// Part of the Unity engine stand-in (UnityEngine): the host's surface to reset the world, register scene builders, step frames and see the objects.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine {
+    public static class EngineHost {
+        public const float FrameTime = 1f / 60f;
+
+        private static bool s_InFrame;
+
+        // Called each frame after the time step and input, before Start and Update.
+        public static event Action BeforeUpdate;
+
+        // Called each frame after Update, coroutines, Invoke and LateUpdate, before the end of the frame.
+        public static event Action AfterUpdate;
+
+        public static bool QuitRequested { get { return Application.quitRequested; } }
+
+        // A fresh world: every object dropped without callbacks, no scenes, time 0, input cleared, Random seeded with 0.
+        public static void Reset() {
+            World.Clear();
+            SceneManager.ResetState();
+            Time.ResetClock();
+            Input.Clear();
+            Random.InitState(0);
+            Application.ResetState();
+            Resources.ClearCache();
+            Screen.ResetState();
+            QualitySettings.ResetState();
+            Cursor.ResetState();
+            BeforeUpdate = null;
+            AfterUpdate = null;
+        }
+
+        public static void RegisterScene(string name, Action build) {
+            if (name == null || build == null) {
+                throw new ArgumentNullException(name == null ? "name" : "build");
+            }
+            SceneManager.Register(name, build);
+        }
+
+        // One frame: time step, input edges, audio, BeforeUpdate, Start, Update, coroutines, Invoke, LateUpdate,
+        // AfterUpdate, end-of-frame coroutines, queued destroys, pending scene load.
+        public static void Frame() {
+            if (s_InFrame) {
+                throw new InvalidOperationException("EngineHost.Frame was called from inside a frame.");
+            }
+            s_InFrame = true;
+            try {
+                Time.Step(FrameTime);
+                Input.BeginFrame();
+                World.TickAudio(FrameTime);
+                Raise(BeforeUpdate);
+                World.RunStarts();
+                World.RunUpdates(false);
+                World.RunCoroutines(false);
+                World.RunInvokes();
+                World.RunUpdates(true);
+                Raise(AfterUpdate);
+                World.RunCoroutines(true);
+                World.RunPendingDestroys();
+                SceneManager.ProcessPendingLoad();
+            } finally {
+                s_InFrame = false;
+            }
+        }
+
+        // Frames until that much unscaled time has passed (at least one); stops early once quit is requested.
+        public static void Run(float seconds) {
+            int frames = Math.Max(1, (int)Math.Ceiling(seconds / FrameTime - 0.0001));
+            for (int i = 0; i < frames; i++) {
+                Frame();
+                if (QuitRequested) {
+                    return;
+                }
+            }
+        }
+
+        // Root objects of the active scene and the kept (DontDestroyOnLoad) ones, in creation order, active or not.
+        public static List<GameObject> RootObjects() {
+            return World.Roots();
+        }
+
+        // "Root/child/grandchild" from a root of RootObjects(), inactive objects included; null when missing.
+        public static GameObject FindPath(string path) {
+            if (string.IsNullOrEmpty(path)) {
+                return null;
+            }
+            string[] parts = path.Trim('/').Split('/');
+            foreach (GameObject root in World.Roots()) {
+                if (root.name != parts[0]) {
+                    continue;
+                }
+                GameObject found = GameObject.FindPathFrom(root, parts, 1, false);
+                if ((object)found != null) {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static void Raise(Action hook) {
+            if (hook == null) {
+                return;
+            }
+            foreach (Action h in hook.GetInvocationList()) {
+                try {
+                    h();
+                } catch (Exception e) {
+                    Debug.LogException(e);
+                }
+            }
+        }
+    }
+}

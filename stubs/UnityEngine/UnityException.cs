@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine's UnityException (UnityEngine): the exception the engine throws for misuse of its API.
+using System;
+
+namespace UnityEngine {
+    public class UnityException : Exception {
+        public UnityException() : base("A Unity Runtime error occurred!") {
+        }
+
+        public UnityException(string message) : base(message) {
+        }
+
+        public UnityException(string message, Exception innerException) : base(message, innerException) {
+        }
+    }
+}
