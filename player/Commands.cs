@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
+using SelbeRio.Visual;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -42,7 +44,7 @@ public class Commands {
                     Release();
                     break;
                 case "hover":
-                    Input.SetMousePosition(ScreenPoint(Find(words[1]).transform.position));
+                    Input.SetMousePosition(ScreenPoint(Find(words[1])));
                     EngineHost.Frame();
                     break;
                 case "drag":
@@ -62,6 +64,10 @@ public class Commands {
                 case "move":
                     GameObject moved = Find(words[1]);
                     moved.transform.position = new Vector3(Number(words[2]), Number(words[3]), moved.transform.position.z);
+                    break;
+                case "set":
+                    Set(Find(words[1]), line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim());
+                    EngineHost.Frame();
                     break;
                 case "wait":
                     EngineHost.Run(Number(words[1]));
@@ -98,13 +104,30 @@ public class Commands {
         return (KeyCode)Enum.Parse(typeof(KeyCode), word, true);
     }
 
-    /// <summary>Where a world point shows on the screen.</summary>
+    /// <summary>Where a world point shows on the screen, through the main camera.</summary>
     private static Vector3 ScreenPoint(Vector3 world) {
-        return world;
+        return Camera.main != null ? Camera.main.WorldToScreenPoint(world) : world;
+    }
+
+    /// <summary>Where an object shows on the screen; UI objects stand in screen space already.</summary>
+    private static Vector3 ScreenPoint(GameObject target) {
+        if (target.GetComponent<Selectable>() != null) {
+            return target.transform.position;
+        }
+        return ScreenPoint(target.transform.position);
+    }
+
+    /// <summary>A slider's value or an input field's text.</summary>
+    private static void Set(GameObject target, string value) {
+        if (target.GetComponent<Slider>() != null) {
+            target.GetComponent<Slider>().value = Number(value);
+        } else {
+            target.GetComponent<InputField>().text = value;
+        }
     }
 
     private static void Press(GameObject target) {
-        Input.SetMousePosition(ScreenPoint(target.transform.position));
+        Input.SetMousePosition(ScreenPoint(target));
         Input.SetMouseButton(0, true);
         EngineHost.Frame();
     }
@@ -116,7 +139,7 @@ public class Commands {
 
     /// <summary>Presses on the object, moves the pointer to the world point in steps, lets go.</summary>
     private static void Drag(GameObject target, Vector3 to) {
-        Vector3 from = ScreenPoint(target.transform.position);
+        Vector3 from = ScreenPoint(target);
         Press(target);
         const int steps = 10;
         for (int i = 1; i <= steps; i++) {
@@ -138,7 +161,19 @@ public class Commands {
     }
 
     private void ShowTree(Transform t, string path) {
-        output.WriteLine(path + " " + (t.gameObject.activeSelf ? "active" : "inactive") + " " + t.position);
+        string line = path + " " + (t.gameObject.activeSelf ? "active" : "inactive") + " " + t.position;
+        SimpleSpriteSequence sequence = t.GetComponent<SimpleSpriteSequence>();
+        if (sequence != null) {
+            line += " index=" + sequence.CurrentSpriteIndex;
+        }
+        SpriteRenderer renderer = t.GetComponent<SpriteRenderer>();
+        if (renderer != null && renderer.sprite != null) {
+            line += " sprite=" + renderer.sprite.name + (renderer.enabled ? "" : " hidden");
+            if (renderer.color != Color.white) {
+                line += " colour=" + renderer.color;
+            }
+        }
+        output.WriteLine(line);
         foreach (Transform child in t) {
             ShowTree(child, path + "/" + child.name);
         }

@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in (UnityEngine): the host's surface to reset the world, register scene builders, step frames and see the objects.
 using System;
 using System.Collections.Generic;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
@@ -14,6 +15,12 @@ namespace UnityEngine {
 
         // Called each frame after Update, coroutines, Invoke and LateUpdate, before the end of the frame.
         public static event Action AfterUpdate;
+
+        // Per-frame work of the other stand-ins (tweens, video players), run after LateUpdate; kept across Reset.
+        internal static readonly List<Action> Tickers = new List<Action>();
+
+        // Raised at the end of Reset, so that the other stand-ins drop their state.
+        internal static event Action WorldReset;
 
         public static bool QuitRequested { get { return Application.quitRequested; } }
 
@@ -29,8 +36,15 @@ namespace UnityEngine {
             Screen.ResetState();
             QualitySettings.ResetState();
             Cursor.ResetState();
+            Camera.ResetState();
+            Physics2D.ResetState();
+            SendMouseEvents.ResetState();
+            EventSystem.ResetState();
+            Animator.ResetState();
+            ParticleSystem.ResetState();
             BeforeUpdate = null;
             AfterUpdate = null;
+            Raise(WorldReset);
         }
 
         public static void RegisterScene(string name, Action build) {
@@ -40,8 +54,9 @@ namespace UnityEngine {
             SceneManager.Register(name, build);
         }
 
-        // One frame: time step, input edges, audio, BeforeUpdate, Start, Update, coroutines, Invoke, LateUpdate,
-        // AfterUpdate, end-of-frame coroutines, queued destroys, pending scene load.
+        // One frame: time step, input edges, audio, physics (bodies, then trigger/collision messages), mouse messages, UI pointer,
+        // BeforeUpdate, Start, Update, coroutines, Invoke, animators and particle systems, LateUpdate, AfterUpdate, end-of-frame
+        // coroutines, queued destroys, pending scene load.
         public static void Frame() {
             if (s_InFrame) {
                 throw new InvalidOperationException("EngineHost.Frame was called from inside a frame.");
@@ -51,12 +66,20 @@ namespace UnityEngine {
                 Time.Step(FrameTime);
                 Input.BeginFrame();
                 World.TickAudio(FrameTime);
+                Raise(Physics2D.Step);
+                Raise(SendMouseEvents.DoSendMouseEvents);
+                Raise(EventSystem.ProcessPointer);
                 Raise(BeforeUpdate);
                 World.RunStarts();
                 World.RunUpdates(false);
                 World.RunCoroutines(false);
                 World.RunInvokes();
+                Raise(Animator.TickAll);
+                Raise(ParticleSystem.TickAll);
                 World.RunUpdates(true);
+                foreach (Action tick in Tickers.ToArray()) {
+                    Raise(tick);
+                }
                 Raise(AfterUpdate);
                 World.RunCoroutines(true);
                 World.RunPendingDestroys();

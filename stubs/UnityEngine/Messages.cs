@@ -99,5 +99,17 @@ namespace UnityEngine {
             }
             return true;
         }
+
+        // Send to every script on the object, as the engine's SendMessage does (disabled ones too); false when none has the method.
+        internal static bool SendToObject(GameObject go, string name, object value) {
+            bool received = false;
+            foreach (Component c in go.components.ToArray()) {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if ((object)mb != null && !mb.destroyed && Send(mb, name, value)) {
+                    received = true;
+                }
+            }
+            return received;
+        }
     }
 }

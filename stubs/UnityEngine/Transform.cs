@@ -75,6 +75,17 @@ namespace UnityEngine {
             return rotation * direction;
         }
 
+        // For renderers and colliders: the axis-aligned world box around a local rectangle (centre, half size) in the x/y plane.
+        internal Bounds WorldBox(Vector3 center, Vector3 extents) {
+            Bounds b = new Bounds(TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 4; i++) {
+                float x = (i & 1) == 0 ? -extents.x : extents.x;
+                float y = (i & 2) == 0 ? -extents.y : extents.y;
+                b.Encapsulate(TransformPoint(new Vector3(center.x + x, center.y + y, center.z)));
+            }
+            return b;
+        }
+
         private static Vector3 Inverse(Vector3 s) {
             return new Vector3(s.x == 0f ? 0f : 1f / s.x, s.y == 0f ? 0f : 1f / s.y, s.z == 0f ? 0f : 1f / s.z);
         }

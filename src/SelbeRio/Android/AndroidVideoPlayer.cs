@@ -1,5 +1,4 @@
 using UnityEngine;
-using SelbeRio.Adaptive;
 using SelbeRio.Data;
 using DG.Tweening;
 using SelbeRio.Interface;

@@ -1,8 +1,6 @@
 using UnityEngine;
-using SelbeRio.Interface.Chapters;
 using SelbeRio.Data;
 using SelbeRio.Interface;
-using SelbeRio.Interface.Contents;
 using DG.Tweening;
 
 namespace SelbeRio.Android {

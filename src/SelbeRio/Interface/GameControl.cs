@@ -4,11 +4,7 @@ using SelbeRio.Interface.InterfacePlayList;
 using SelbeRio.Events;
 using SelbeRio.Interface.Events;
 using SelbeRio.Data;
-using SelbeRio.Interface.GameUtil;
-using Nokia;
 
-using Messages;
-using MessageBus;
 using UnityEngine.UI;
 using SelbeRio.Interface.Navigation;
 

@@ -3,7 +3,6 @@ using System;
 using SelbeRio.Standalone;
 using SelbeRio.Interface;
 using SelbeRio.Data;
-using SelbeRio.Interface.GameUtil;
 using SelbeRio.Interface.Navigation;
 using SelbeRio.Interface.Video;
 using SelbeRio.Sound;
@@ -17,6 +16,9 @@ namespace SelbeRio.Interface
     public class GlobalInit : MonoBehaviour
     {
     	public GameObject loadingScreenPrefab;
+
+        // the chapters' playlists, as set in the inspector
+        public CapitolList[] capitols;
     	
         public Version currentVersion;
 
@@ -42,6 +44,11 @@ namespace SelbeRio.Interface
             VersionCheck.updateURL = ProductConfig.getInstance().UPDATE_URL;
             
             SettingsFactory.setSettingsReference(SaveDataManager.getInstance());
+
+            // registers each chapter's playlist once, as a copy of the inspector's list
+            if (InterfacePlayList.ActionList.chapters.Count == 0)
+                foreach (CapitolList capitol in capitols)
+                    InterfacePlayList.ActionList.AddCapitol(new System.Collections.Generic.List<InterfacePlayList.InterfaceAction>(capitol.Clone().elements));
     		
 
     		//two scenes needs a different loading screem. one for navigation and the other for loading the game scenes

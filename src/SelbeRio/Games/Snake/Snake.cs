@@ -40,13 +40,13 @@ namespace SelbeRio.Games.Snake
 		{
 			foreach (SnakeMobileInputButton btn in mobileInputIndicators)
 			{
-				btn.gameObject.SetActive(false);
+				btn.gameObject.SetActive(true);
 			}
 			
 			// With a single block type, addBlock always uses index 0, so no randomizer is needed.
 			if (blocksToGenerate.Count > 1)
 			{
-				blockRandom = Randomizer.CreateRandomizer<RandomizerRules.SemiRandom>(1, blocksToGenerate.Count);
+				blockRandom = Randomizer.CreateRandomizer<GameUtil.RandomizerRules.SemiRandom>(0, blocksToGenerate.Count - 1);
 			} else
 			{
 				Debug.LogWarning("Could not create Randomizer, min and max would be equal");
@@ -201,6 +201,14 @@ namespace SelbeRio.Games.Snake
             bool keyRightDown = false;
             bool keyUpDown = false;
             bool keyDownDown = false;
+
+            foreach (SnakeMobileInputButton btn in mobileInputIndicators)
+            {
+                keyLeftDown |= btn.pressed && btn.buttonDirection == SnakeMobileInputButton.Direction.LEFT;
+                keyRightDown |= btn.pressed && btn.buttonDirection == SnakeMobileInputButton.Direction.RIGHT;
+                keyUpDown |= btn.pressed && btn.buttonDirection == SnakeMobileInputButton.Direction.UP;
+                keyDownDown |= btn.pressed && btn.buttonDirection == SnakeMobileInputButton.Direction.DOWN;
+            }
 
             // Letter keys act on the frame they are pressed, arrow keys on every frame while held.
             // A turn is accepted only at right angles to the current heading, so the snake cannot

@@ -9,8 +9,6 @@ using SelbeRio.Interface.Events;
 using SelbeRio.Interface.Navigation;
 using SelbeRio.Interface.Video;
 using SelbeRio.Interface.CapitolInterface;
-using SelbeRio.Interface.GameUtil;
-using SelbeRio.Interface.MovieUtil;
 using SelbeRio.Data;
 using SelbeRio.Sound;
 
