@@ -6,6 +6,8 @@ using UnityEngine;
 
 public static partial class Scenes {
 
+    private static readonly bool snakeScene = Add("Snake", SnakeScene);
+
     /// <summary>An 8 x 8 grid, the head, the body prefab, food and rock blocks, four direction buttons.</summary>
     public static void SnakeScene() {
         Build.Camera();
