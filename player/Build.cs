@@ -6,7 +6,7 @@ using UnityEngine;
 /// Helpers that make a scene's objects as the engine would load them: every root is made
 /// inactive, filled in, and activated at the end, so that Awake sees the fields set.
 /// </summary>
-public static class Build {
+public static partial class Build {
 
     private static readonly List<GameObject> roots = new List<GameObject>();
 
