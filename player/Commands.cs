@@ -154,7 +154,7 @@ public class Commands {
             ShowTree(Find(path).transform, path);
             return;
         }
-        output.WriteLine("scene " + SceneManager.GetActiveScene().name);
+        output.WriteLine("scene " + SceneManager.GetActiveScene().name + (Cursor.currentTexture != null ? " cursor=" + Cursor.currentTexture.name : ""));
         foreach (GameObject root in EngineHost.RootObjects()) {
             ShowTree(root.transform, root.name);
         }

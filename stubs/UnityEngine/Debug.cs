@@ -28,7 +28,9 @@ namespace UnityEngine {
         }
 
         public static void LogException(Exception exception) {
-            Write("Error: ", exception == null ? null : exception.GetType().Name + ": " + exception.Message);
+            // With where it was thrown, as the engine's log shows the stack trace.
+            Write("Error: ", exception == null ? null : exception.GetType().Name + ": " + exception.Message
+                + (exception.StackTrace == null ? "" : "\n  " + exception.StackTrace.Split('\n')[0].Trim()));
         }
 
         public static void LogException(Exception exception, Object context) {

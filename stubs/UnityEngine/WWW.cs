@@ -39,7 +39,14 @@ namespace UnityEngine {
         }
 
         public bool isDone { get { return m_Done; } }
-        public override bool keepWaiting { get { return !m_Done; } }
+        // Frames here are not real time: a script that waits on the request has its answer before the next frame,
+        // however long the network takes (the timeout bounds it), so a typed script plays the same way each time.
+        public override bool keepWaiting {
+            get {
+                SpinWait.SpinUntil(() => m_Done, TimeSpan.FromSeconds(11));
+                return !m_Done;
+            }
+        }
 
         // Null after a 2xx answer; else the status ("404 Not Found") or what kept the request from an answer.
         public string error { get { return m_Done ? m_Error : null; } }

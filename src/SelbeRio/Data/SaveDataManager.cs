@@ -19,6 +19,9 @@ namespace SelbeRio.Data {
 			saveFile = new JSONSaveFile(ProductConfig.getInstance().SAVEFILE_FOLDER_NAME, "settings.sav");
 			saveFile.DEFAULT_VALUES = (JSONClass)JSON.Parse("{\"BACKGROUND_VOLUME\": 0.126, \"SFX_VOLUME\": 0.7, \"VOICE_VOLUME\": 1, " +
 				"\"MOVIE_VOLUME\": 1, \"QUALITY_LEVEL\": 5, \"OFFLINE_VIDEO_STORAGE\": false, \"OWNS_FULL_VERSION\": false}");
+			if (saveFile.newSaveFile) {
+				saveFile.flush();
+			}
 		}
 
 		public static SaveDataManager getInstance() {

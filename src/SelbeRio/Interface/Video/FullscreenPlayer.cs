@@ -206,7 +206,7 @@ namespace SelbeRio.Interface.Video {
 			if (!UnityEngine.Application.isMobilePlatform) {
 				if (!File.Exists (@".\Video\" + path)) {
 					FileInfo fi = new FileInfo (@".\Video\" + path);
-					string filename = Path.GetFileNameWithoutExtension (fi.Name);
+					string filename = Path.GetFileNameWithoutExtension (path);
 					TextAsset file = Resources.Load (filename) as TextAsset;
 					string folderName = Path.GetTempPath () + ProductConfig.getInstance ().SAVEFILE_FOLDER_NAME + @"\";
 					string file_path = folderName + @"temp.mp4";
@@ -381,7 +381,7 @@ namespace SelbeRio.Interface.Video {
 		/// Scenes load directly, or through the navigator when a loading screen is wanted.
 		/// </summary>
 		void loadScene(string levelName){
-			if (!config.useLoadingScreen) {
+			if (config == null || !config.useLoadingScreen) {
 				SceneManager.LoadSceneAsync (levelName);
 			} else {
 				Navigation.Navigator.getInstance().currentNavParam.targetType = NavigationEventParams.NavigationTargetType.CAPITOL;
