@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SelbeRio.Events;
-using CielaSpike;
 using SelbeRio.GameUtil;
 using SelbeRio.Visual;
 using DG.Tweening;
