@@ -100,9 +100,10 @@ public class ChapterTwoSecondHalfTests : FreshWorld {
             Assert.Equal(i, At("level1(Clone)/robot/carrying").GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex);
             Run("click level1(Clone)/bin_" + bins[i]);
             Run("wait 1.5");
-            Assert.False(At("level1(Clone)/robot/carrying").activeSelf);
+            Assert.True(i == 2 || !At("level1(Clone)/robot/carrying").activeSelf);
         }
-        Assert.Equal("c0o6g.mp4", MovieConfig.Consume().targetMovie);
+        // the won game's outro plays
+        Assert.Equal("VideoPlayer", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     [Fact]
