@@ -67,6 +67,7 @@ public static partial class Scenes {
         player.restartButton = Build.Child(root, "restart", 1160, 540).AddComponent<Button>();
         player.backButton = Build.Picture(root, "back", -8, 4.4f, true).AddComponent<MouseEventSystem>();
         player.skipButton = Build.Picture(root, "skip", 8, 4.4f, true).AddComponent<MouseEventSystem>();
+        GameControlButtons();
         Build.Done();
     }
 

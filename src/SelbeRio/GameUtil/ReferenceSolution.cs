@@ -35,6 +35,8 @@ namespace SelbeRio.GameUtil
             UnityEngine.Analytics.Analytics.CustomEvent(event_name, event_params);
             
             int chapter = Interface.InterfacePlayList.ActionList.currentChapterIndex + 1;
+            GameControl.lastOutroCapIndex = chapter;
+            GameControl.lastOutroGameIndex = gameIndex;
             string movieName = "c" + chapter + "o" + gameIndex;
             if(state == 1)
                 movieName += "g";
@@ -651,7 +653,7 @@ namespace SelbeRio.Interface.CapitolInterface
 			if(type == SelbeRio.Events.MouseEventType.CLICK)
 			{
 				InterfacePlayList.ActionList.currentChapter.setCurrentActionFromElement(ActiveELement);
-		        InterfacePlayList.ActionList.currentChapter.ProccessAction();
+		        InterfacePlayList.ActionList.currentChapter.ProccessAction(false);
 			}
 		}
         
