@@ -4,7 +4,6 @@ using SelbeRio.Events;
 using SelbeRio.GameUtil;
 using SelbeRio.Visual;
 using SelbeRio.Sound;
-using SelbeRio.Utils;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
