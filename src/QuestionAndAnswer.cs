@@ -161,6 +161,7 @@ public class QuestionAndAnswer : MainGameScript
                     }
                     else
                     {
+                        clockArrow.DOKill();
                         Invoke("EndTurn", 1.0f);
                     }
                 }
@@ -325,6 +326,7 @@ public class QuestionAndAnswer : MainGameScript
             // Removes any remaining timed press so it cannot fire on the next question.
             CancelInvoke();
             Debug.Log("ALI GOOD CLICK");
+            clockArrow.DOKill();
             sManager.Play(goodFXClip);
             aliScore += pointsToGive;
             UpdateScoreSequences(aliScoreNumbers, aliScore);

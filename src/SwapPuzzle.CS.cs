@@ -144,7 +144,7 @@ public class SwapPuzzle : MainGameScript
                 {
                     for (int j = 0; j < grids[goodGridIndex][i].elements.Length; j++)
                     {
-                        SimpleSpriteSequence current = grids[goodGridIndex][i][j];
+                        SimpleSpriteSequence current = grids[goodGridIndex][i][j].GetComponent<SimpleSpriteSequence>();
 
                         current.transform.DOShakePosition(clickAnimTime, 1).SetEase(Ease.Linear);
                         current.transform.DOShakeRotation(clickAnimTime, 90, fadeOut:true).SetEase(Ease.Linear);
