@@ -16,7 +16,7 @@ public static partial class Scenes {
         Build.Camera();
         GameObject root = Build.Root("FindTheCaveExit");
         FindTheCaveExit game = root.AddComponent<FindTheCaveExit>();
-        string[] pictures = Build.Names("pic", 9);
+        string[] pictures = Build.Names("pic_", 9);
         game.lifeHud = Build.Lives(root, 5);
         game.goodFX = Build.Sound("good");
         game.badFX = Build.Sound("bad");
@@ -206,7 +206,7 @@ public static partial class Scenes {
         float[] places = { -4, 9, 22 };
         game.animals = new SimpleSpriteSequence[photoAnimals.Length];
         for (int a = 0; a < photoAnimals.Length; a++) {
-            game.animals[a] = Build.Plain(root, photoAnimals[a], 0, 0, Build.Names(photoAnimals[a], places.Length));
+            game.animals[a] = Build.Plain(root, photoAnimals[a], 0, 0, Build.Names(photoAnimals[a] + "_", places.Length));
             for (int p = 0; p < places.Length; p++) {
                 GameObject animal = game.animals[a].sprites[p];
                 animal.transform.position = new Vector3(places[p], -2.5f, 0);
@@ -225,51 +225,10 @@ public static partial class Scenes {
 
 public static partial class Build {
 
-    /// <summary>name_0, name_1, ... for count sprites.</summary>
-    public static string[] Names(string name, int count) {
-        string[] names = new string[count];
-        for (int i = 0; i < count; i++) {
-            names[i] = name + "_" + i;
-        }
-        return names;
-    }
-
-    /// <summary>A LifeHUD with its hearts in a row at the top left.</summary>
-    public static LifeHUD Lives(GameObject parent, int count) {
-        GameObject lives = Child(parent, "lives");
-        LifeHUD hud = lives.AddComponent<LifeHUD>();
-        hud.hearts = new SpriteRenderer[count];
-        for (int i = 0; i < count; i++) {
-            hud.hearts[i] = Picture(lives, "heart" + i, i * 0.7f - 8.3f, 4.5f).GetComponent<SpriteRenderer>();
-        }
-        return hud;
-    }
-
-    public static AudioClip Sound(string name) {
-        return AudioClip.Create(name, 22050, 1, 44100, false);
-    }
-
-    /// <summary>The GameCloseButton on `close`, at the top right.</summary>
-    public static GameObject Close(GameObject parent) {
-        GameObject close = Picture(parent, "close", 8.3f, 4.5f, true);
-        close.AddComponent<GameCloseButton>();
-        return close;
-    }
-
     /// <summary>A sprite sequence that is not clicked itself.</summary>
     public static SimpleSpriteSequence Plain(GameObject parent, string name, float x, float y, params string[] sprites) {
         SimpleSpriteSequence sequence = Sequence(parent, name, x, y, sprites);
         Object.DestroyImmediate(sequence.GetComponent<BoxCollider2D>());
         return sequence;
-    }
-
-    /// <summary>A one-shot particle effect prefab that removes itself when done.</summary>
-    public static ParticleSystemCleaner Effect(GameObject prefabs) {
-        GameObject effect = Child(prefabs, "effect");
-        ParticleSystem.MainModule main = effect.AddComponent<ParticleSystem>().main;
-        main.loop = false;
-        main.duration = 0.3f;
-        main.startLifetime = 0.3f;
-        return effect.AddComponent<ParticleSystemCleaner>();
     }
 }

@@ -31,7 +31,8 @@ public class ChapterTests : FreshWorld {
     }
 
     private static void Open() {
-        Load("Interface");
+        SceneManager.LoadScene("Interface");
+        Frames(2);
         player.Run("click Interface/cap1");
         Frames(3);
     }
