@@ -105,6 +105,7 @@ public static partial class Scenes {
         }
         game.rightDownCorner = Build.Child(root, "corner", 7.5f, -4.2f).transform;
         game.sendButton = Build.Picture(root, "send", 0, -4, true);
+        Build.Picture(root, "reload", 6.8f, 4.5f, true).AddComponent<PuzzleReloadButton>();
         Build.Close(root);
         Build.Done();
     }

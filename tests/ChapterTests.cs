@@ -167,6 +167,18 @@ public class ChapterTests : FreshWorld {
     }
 
     [Fact]
+    public void PuzzleReloadButtonReloadsItsScene() {
+        Load("cap1game3");
+        GameObject first = EngineHost.FindPath("SwapPuzzle");
+        player.Run("click SwapPuzzle/reload");
+        Frames(3);
+        GameObject second = EngineHost.FindPath("SwapPuzzle");
+        Assert.True(first == null);
+        Assert.NotNull(second);
+        Assert.Equal("cap1game3", Scene);
+    }
+
+    [Fact]
     public void AudioPlayerPlaysPausesSeeksSavesItsVolumeAndGoesBack() {
         ActionList.currentChapterIndex = 0;
         Load("AudioPlayer");
