@@ -222,12 +222,7 @@ public static partial class Build {
 
     /// <summary>A one-shot particle effect that removes itself, under the prefabs root.</summary>
     public static ParticleSystemCleaner Effect(GameObject prefabs) {
-        GameObject go = Child(prefabs, "sparkle");
-        ParticleSystem.MainModule main = go.AddComponent<ParticleSystem>().main;
-        main.loop = false;
-        main.duration = 0.5f;
-        main.startLifetime = 0.5f;
-        return go.AddComponent<ParticleSystemCleaner>();
+        return Burst(prefabs, "sparkle", 0.5f).gameObject.AddComponent<ParticleSystemCleaner>();
     }
 
     /// <summary>A grid of rows "row0".. whose cells `cell` makes, `step` apart, centred on (0, y).</summary>

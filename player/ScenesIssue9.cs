@@ -15,10 +15,11 @@ public static partial class Scenes {
         Build.Camera().gameObject.AddComponent<EDUCam>();
         GameObject root = Build.Root("cap2game5");
         TheIncredibleMachineLevelManager manager = root.AddComponent<TheIncredibleMachineLevelManager>();
-        manager.lifeHud = Build.Hearts(root, 3);
-        manager.clickFX = Build.Clip("click");
-        manager.goodFX = Build.Clip("good");
-        manager.badFX = Build.Clip("bad");
+        manager.lifeHud = Build.Lives(root, 3);
+        Build.Close(root);
+        manager.clickFX = Build.Sound("click");
+        manager.goodFX = Build.Sound("good");
+        manager.badFX = Build.Sound("bad");
         manager.replayButton = Build.Picture(root, "replay", 8.2f, 3.2f, true);
         GameObject prefabs = Build.Prefabs();
         manager.levels = new[] { MachineLevel(prefabs, "level1", -2, false), MachineLevel(prefabs, "level2", 4, true) };
@@ -72,11 +73,12 @@ public static partial class Scenes {
         Build.Camera();
         GameObject root = Build.Root("cap2game6");
         WallELevelManager manager = root.AddComponent<WallELevelManager>();
-        manager.lifeHUD = Build.Hearts(root, 3);
-        manager.pickUpFX = Build.Clip("pickUp");
-        manager.goodFX = Build.Clip("good");
-        manager.badFX = Build.Clip("bad");
-        manager.bombFX = Build.Clip("bomb");
+        manager.lifeHUD = Build.Lives(root, 3);
+        Build.Close(root);
+        manager.pickUpFX = Build.Sound("pickUp");
+        manager.goodFX = Build.Sound("good");
+        manager.badFX = Build.Sound("bad");
+        manager.bombFX = Build.Sound("bomb");
         GameObject prefabs = Build.Prefabs();
         ParticleSystemCleaner effect = Build.Burst(prefabs, "goodEffect").gameObject.AddComponent<ParticleSystemCleaner>();
         manager.levels = new[] {
@@ -169,28 +171,13 @@ public static partial class Scenes {
 
 public static partial class Build {
 
-    /// <summary>A LifeHUD with its hearts at the top right, and the GameCloseButton `close` beside them.</summary>
-    public static LifeHUD Hearts(GameObject root, int count) {
-        LifeHUD hud = Child(root, "lifes").AddComponent<LifeHUD>();
-        hud.hearts = new SpriteRenderer[count];
-        for (int i = 0; i < count; i++) {
-            hud.hearts[i] = Picture(hud.gameObject, "heart" + i, 5 + i * 0.8f, 4.4f).GetComponent<SpriteRenderer>();
-        }
-        Picture(root, "close", 8.2f, 4.4f, true).AddComponent<GameCloseButton>();
-        return hud;
-    }
-
-    public static AudioClip Clip(string name) {
-        return AudioClip.Create(name, 4410, 1, 44100, false);
-    }
-
-    /// <summary>A one-shot particle system of 0.3 s.</summary>
-    public static ParticleSystem Burst(GameObject parent, string name) {
+    /// <summary>A one-shot particle system that lasts that long.</summary>
+    public static ParticleSystem Burst(GameObject parent, string name, float seconds = 0.3f) {
         ParticleSystem system = Child(parent, name).AddComponent<ParticleSystem>();
         ParticleSystem.MainModule main = system.main;
         main.loop = false;
-        main.duration = 0.3f;
-        main.startLifetime = 0.3f;
+        main.duration = seconds;
+        main.startLifetime = seconds;
         return system;
     }
 

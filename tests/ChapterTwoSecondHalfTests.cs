@@ -61,8 +61,8 @@ public class ChapterTwoSecondHalfTests : FreshWorld {
         }
         Assert.Equal(5, level.remainingLifeBalls);
         Assert.True(At("level1(Clone)/mark4").activeSelf);
-        Assert.False(At("cap2game5/lifes/heart2").GetComponent<SpriteRenderer>().enabled);
-        Assert.True(At("cap2game5/lifes/heart1").GetComponent<SpriteRenderer>().enabled);
+        Assert.False(At("cap2game5/lives/heart2").GetComponent<SpriteRenderer>().enabled);
+        Assert.True(At("cap2game5/lives/heart1").GetComponent<SpriteRenderer>().enabled);
     }
 
     [Fact]
