@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using SelbeRio.Data;
@@ -7,7 +8,7 @@ using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
 
-public class SnakeTests : FreshWorld {
+public class SnakeAndLoaderTests : FreshWorld {
 
     private Snake snake;
 
@@ -83,7 +84,10 @@ public class SnakeTests : FreshWorld {
     [Fact]
     public void HttpLoaderHandsOnContentOrError() {
         HttpListener server = new HttpListener();
-        int port = 40000 + System.Environment.ProcessId % 20000;
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
         server.Prefixes.Add("http://127.0.0.1:" + port + "/");
         server.Start();
         Thread serving = new Thread(() => {
