@@ -90,10 +90,10 @@ public class FruitNinja : MainGameScript
         rndFruitType = new Randomizer(fruitPrefabs);
 
         // The cap is needed because bombs are placed on distinct wave numbers from 0 to
-        // toAskSameFruitType, so there can be no more bombs than waves.
+        // toAskSameFruitType - 1, so there can be no more bombs than waves.
         if (bombsPerRound > toAskSameFruitType)
             bombsPerRound = toAskSameFruitType;
-        rndBombIndex = new Randomizer(0, toAskSameFruitType);
+        rndBombIndex = new Randomizer(0, toAskSameFruitType - 1);
 
         if (spawnFruitsIntervalDecreaseAmount < 0)
             spawnFruitsIntervalDecreaseAmount = 0;

@@ -10,8 +10,8 @@ namespace SelbeRio.Visual {
 
 		private int currentSpriteIndex;
 
-		public int CurrentSpriteIndex {
-			get { return currentSpriteIndex; }
+		public uint CurrentSpriteIndex {
+			get { return (uint)currentSpriteIndex; }
 		}
 
 		public GameObject CurrentSprite {
