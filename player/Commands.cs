@@ -14,6 +14,8 @@ public class Commands {
 
     private readonly TextWriter output;
 
+    private int seed;
+
     public Commands(TextWriter output) {
         this.output = output;
     }
@@ -29,6 +31,10 @@ public class Commands {
                 case "quit":
                     return false;
                 case "load":
+                    // as the editor's Play on that scene: a fresh world holding just that scene
+                    EngineHost.Reset();
+                    UnityEngine.Random.InitState(seed);
+                    Scenes.Register();
                     SceneManager.LoadScene(words[1]);
                     EngineHost.Frame();
                     EngineHost.Frame();
@@ -76,7 +82,8 @@ public class Commands {
                     Show(words.Length > 1 ? words[1] : null);
                     break;
                 case "seed":
-                    UnityEngine.Random.InitState(int.Parse(words[1], CultureInfo.InvariantCulture));
+                    seed = int.Parse(words[1], CultureInfo.InvariantCulture);
+                    UnityEngine.Random.InitState(seed);
                     break;
                 default:
                     output.WriteLine("unknown command: " + words[0]);

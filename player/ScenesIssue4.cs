@@ -222,7 +222,12 @@ public static partial class Build {
 
     /// <summary>A one-shot particle effect that removes itself, under the prefabs root.</summary>
     public static ParticleSystemCleaner Effect(GameObject prefabs) {
-        return Burst(prefabs, "sparkle", 0.5f).gameObject.AddComponent<ParticleSystemCleaner>();
+        return OneShot(prefabs, "sparkle", 0.5f);
+    }
+
+    /// <summary>A particle effect that plays once for a short while, then removes itself.</summary>
+    public static ParticleSystemCleaner OneShot(GameObject parent, string name, float seconds = 0.3f) {
+        return Burst(parent, name, seconds).gameObject.AddComponent<ParticleSystemCleaner>();
     }
 
     /// <summary>A grid of rows "row0".. whose cells `cell` makes, `step` apart, centred on (0, y).</summary>

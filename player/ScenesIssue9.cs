@@ -80,7 +80,7 @@ public static partial class Scenes {
         manager.badFX = Build.Sound("bad");
         manager.bombFX = Build.Sound("bomb");
         GameObject prefabs = Build.Prefabs();
-        ParticleSystemCleaner effect = Build.Burst(prefabs, "goodEffect").gameObject.AddComponent<ParticleSystemCleaner>();
+        ParticleSystemCleaner effect = Build.OneShot(prefabs, "goodEffect");
         manager.levels = new[] {
             WallELevel(prefabs, "level1", effect, new[] { "paper", "plastic", "glass" }, -3, 2),
             WallELevel(prefabs, "level2", effect, new[] { "glass", "paper", "plastic" }, 5, -1)

@@ -245,7 +245,7 @@ public class ChapterOneGamesTests : FreshWorld {
 
     #region QuestionAndAnswer
     private static SimpleSpriteSequence Answer(QuestionAndAnswer game, bool right) {
-        int q = game.question.CurrentSpriteIndex;
+        int q = (int)game.question.CurrentSpriteIndex;
         return game.answers.First(a => (game.answerSequences[System.Array.IndexOf(game.answers, a)][q].CurrentSpriteIndex == 0) == right);
     }
 
@@ -262,7 +262,7 @@ public class ChapterOneGamesTests : FreshWorld {
             EngineHost.Run(1.1f);
         }
         Assert.Equal("c0o4g.mp4", Outro());
-        Assert.Equal(7, game.playerScoreNumbers[0].CurrentSpriteIndex);
+        Assert.Equal(7u, game.playerScoreNumbers[0].CurrentSpriteIndex);
     }
 
     [Fact]
@@ -281,7 +281,7 @@ public class ChapterOneGamesTests : FreshWorld {
                 EngineHost.Run(4.3f);
                 SimpleSpriteSequence kept = game.answers.Single(a => a.transform.position.x < 7);
                 Assert.NotSame(wrong, kept);
-                Assert.Equal(kept == Answer(game, true) ? 1 : 0, game.aliScoreNumbers[0].CurrentSpriteIndex);
+                Assert.Equal(kept == Answer(game, true) ? 1u : 0u, game.aliScoreNumbers[0].CurrentSpriteIndex);
             }
         }
         Assert.Equal("c0o4b.mp4", Outro());

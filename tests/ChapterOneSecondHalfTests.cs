@@ -24,7 +24,7 @@ public class ChapterOneSecondHalfTests : FreshWorld {
     }
 
     private static int Index(string path) {
-        return At(path).GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex;
+        return (int)At(path).GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex;
     }
 
     /// <summary>The outro that die() set up ("c0o6g.mp4" for a won cap1game6), or null.</summary>

@@ -97,7 +97,7 @@ public class ChapterTwoSecondHalfTests : FreshWorld {
             Run("move level1(Clone)/robot " + (i * 3 - 3) + " " + (2 - i));
             Run("wait 0.1");
             Assert.True(At("level1(Clone)/robot/carrying").activeSelf);
-            Assert.Equal(i, At("level1(Clone)/robot/carrying").GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex);
+            Assert.Equal((uint)i, At("level1(Clone)/robot/carrying").GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex);
             Run("click level1(Clone)/bin_" + bins[i]);
             Run("wait 1.5");
             Assert.True(i == 2 || !At("level1(Clone)/robot/carrying").activeSelf);
@@ -119,7 +119,7 @@ public class ChapterTwoSecondHalfTests : FreshWorld {
         Run("move level1(Clone)/robot 0 1");
         Run("wait 0.1");
         Assert.True(At("level1(Clone)/trash1").activeInHierarchy);
-        Assert.Equal(0, At("level1(Clone)/robot/carrying").GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex);
+        Assert.Equal(0u, At("level1(Clone)/robot/carrying").GetComponent<SimpleSpriteSequence>().CurrentSpriteIndex);
 
         Run("click level1(Clone)/bin_plastic");
         Run("click level1(Clone)/bin_plastic");

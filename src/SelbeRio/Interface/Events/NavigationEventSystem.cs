@@ -18,7 +18,7 @@ namespace SelbeRio.Interface.Events
             if (instance == null)
             {
                 instance = new NavigationEventSystem();
-                instance.NavigationStartEvent += Navigation.Navigator.getInstance().navigate;
+                instance.NavigationStartEvent += eventParams => Navigation.Navigator.getInstance().navigate(eventParams);
             }
             return instance;
         }
