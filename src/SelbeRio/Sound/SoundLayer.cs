@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace SelbeRio.Sound {
 	/// <summary>
 	/// A named group of sounds sharing one volume. Sounds on an inactive layer are not played.
@@ -7,7 +5,6 @@ namespace SelbeRio.Sound {
 	public class SoundLayer {
 
 		private string name;
-		private List<SoundClip> sounds = new List<SoundClip>();
 
 		/// <summary>
 		/// 0..1, multiplied with each sound's own volume while it plays.
@@ -24,7 +21,6 @@ namespace SelbeRio.Sound {
 
 		public void addSound(SoundClip sound) {
 			sound.ParentLayer = this;
-			sounds.Add(sound);
 		}
 	}
 }
