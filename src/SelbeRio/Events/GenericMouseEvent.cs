@@ -11,6 +11,7 @@ namespace SelbeRio.Events {
 
 		public event MouseDelegate MouseEvent;
 
+		// Makes sure the processor that finds this object's events is there (Instance creates it).
 		protected void Awake() {
 			MouseEventProccessor.Instance.enabled = true;
 		}
