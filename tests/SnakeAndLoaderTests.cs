@@ -54,20 +54,24 @@ public class SnakeAndLoaderTests : FreshWorld {
     }
 
     [Fact]
-    public void SnakeEatsAndGrowsThenDiesAtTheWall() {
-        Start();
-        Put(0, new Point(4, 3));
+    public void SnakeEatsTheFoodItDrawsAndGrowsThenDiesAtTheWall() {
+        UnityEngine.Random.InitState(1);
+        Load("Snake");
+        snake = Object.FindObjectOfType<Snake>();
+        Assert.True(snake.blocks[0].eatable);
+        Assert.Equal(new Point(0, 3), snake.blocks[0].position);
         Step();
-        Assert.Equal(4, snake.snake.Count);
-        Assert.Equal(new Point(4, 3), snake.snake[0].position);
-
-        for (int i = 0; i < 3 && !snake.isDead; i++) {
+        new Commands(System.IO.TextWriter.Null).Run("key W");
+        for (int i = 0; i < 4; i++) {
             Step();
         }
-        Assert.Equal(new Point(4, 0), snake.snake[0].position);
+        Assert.Equal(4, snake.snake.Count);
+        Assert.Equal(new Point(0, 3), snake.snake[0].position);
+        Assert.False(snake.isDead);
+
         Step();
         Assert.True(snake.isDead);
-        Assert.Equal(new Point(4, 0), snake.snake[0].position);
+        Assert.Equal(new Point(0, 3), snake.snake[0].position);
     }
 
     [Fact]

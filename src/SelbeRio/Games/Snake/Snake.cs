@@ -44,9 +44,10 @@ namespace SelbeRio.Games.Snake
 			}
 			
 			// With a single block type, addBlock always uses index 0, so no randomizer is needed.
+			// Otherwise draws run 1 … Count and addBlock takes one off for the list index.
 			if (blocksToGenerate.Count > 1)
 			{
-				blockRandom = Randomizer.CreateRandomizer<GameUtil.RandomizerRules.SemiRandom>(0, blocksToGenerate.Count - 1);
+				blockRandom = Randomizer.CreateRandomizer<GameUtil.RandomizerRules.SemiRandom>(1, blocksToGenerate.Count);
 			} else
 			{
 				Debug.LogWarning("Could not create Randomizer, min and max would be equal");
@@ -119,7 +120,7 @@ namespace SelbeRio.Games.Snake
 				this.addBlock(0);
 			} else 
 			{
-				this.addBlock(blockRandom.getRandom(false));
+				this.addBlock(blockRandom.getRandom(false) - 1);
 			}
 		}
 
