@@ -120,6 +120,20 @@ public class ChapterTests : FreshWorld {
         player.Run("click GameControl/continue");
         Frames(3);
         Assert.Equal("Interface_Capitol", Scene);
+
+        // a game started from the chapter screen and lost: the screen selects it again
+        player.Run("click Interface_Capitol/chapter1/2");
+        player.Run("click Interface_Capitol/chapter1/2");
+        Frames(3);
+        Object.FindObjectOfType<MainGameScript>().die(0);
+        Frames(3);
+        player.Run("click GameControl/continue");
+        Frames(3);
+        Assert.Equal(CapElementType.GAME, Active.type);
+        Assert.Equal(1, Active.ElementID);
+        player.Run("click Interface_Capitol/play");
+        Frames(3);
+        Assert.Equal("cap1game1", Scene);
     }
 
     [Fact]

@@ -610,7 +610,7 @@ namespace SelbeRio.Interface.CapitolInterface
         private void SelectActive()
         {
             InterfacePlayList.InterfaceAction action = InterfacePlayList.ActionList.currentChapter.CurrentAction;
-            if (action == null)
+            if (action == null || action.parseName() == null)
             {
                 action = InterfacePlayList.ActionList.currentChapter.getActionAt(InterfacePlayList.ActionList.currentChapter.currentIndex - 1);
             }
