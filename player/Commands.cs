@@ -180,6 +180,14 @@ public class Commands {
                 line += " colour=" + renderer.color;
             }
         }
+        InputField field = t.GetComponent<InputField>();
+        if (field != null) {
+            line += " text=" + field.text;
+        }
+        Slider slider = t.GetComponent<Slider>();
+        if (slider != null) {
+            line += " value=" + slider.value.ToString(CultureInfo.InvariantCulture);
+        }
         output.WriteLine(line);
         foreach (Transform child in t) {
             ShowTree(child, path + "/" + child.name);

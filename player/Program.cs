@@ -10,6 +10,9 @@ using UnityEngine.SceneManagement;
 public static class Program {
 
     public static int Main(string[] args) {
+        // The game's save files go under the local application data folder, which the game's
+        // own platform always has; here it is made when missing.
+        Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
         EngineHost.Reset();
         Scenes.Register();
         if (Scenes.All.ContainsKey("Init")) {
