@@ -38,6 +38,9 @@ public class FrameworkTests : FreshWorld {
             Assert.NotEqual(last, next);
             last = next;
         }
+        Randomizer single = Randomizer.CreateRandomizer<SemiRandom>(new int[1]);
+        Assert.Equal(0, single.getRandom());
+        Assert.Equal(0, single.getRandom());
         Assert.IsType<DefaultRandomRule>(Randomizer.CreateRandomizer<DefaultRandomRule>(new int[5]).randomRule);
     }
 

@@ -106,6 +106,15 @@ public class SoundTests : FreshWorld {
         EngineHost.Run(1f);
         Assert.Equal(1, completions);
         Assert.Empty(manager.getAudibleSounds());
+
+        // a clip on an inactive layer is passed over
+        SoundLayer muted = manager.addLayer("MUTED");
+        muted.isActive = false;
+        SoundPlaylist skipping = manager.createPlaylist(new[] { manager.addSound(Clip("quiet", 0.2f), muted), clips[0] });
+        skipping.Play();
+        Assert.True(manager.IsPlaying(clips[0]));
+        EngineHost.Run(1f);
+        Assert.False(skipping.isPlaying);
     }
 
     private static AudioSource FindSource(AudibleSound sound) {

@@ -166,7 +166,7 @@ public class StartupTests : FreshWorld {
     }
 
     [Fact]
-    public void VideoPlayerWithoutAConfigGoesToTheMenuAndANonChapterVideoEndsInItsTarget() {
+    public void VideoPlayerWithoutAConfigGoesToTheMenuAndAVideoOutsideAChapterEndsInItsTarget() {
         EngineHost.RegisterScene("Interface", () => { });
         EngineHost.RegisterScene("DRM", () => { });
         Load("VideoPlayer");
@@ -178,5 +178,10 @@ public class StartupTests : FreshWorld {
         Assert.False(EngineHost.FindPath("VideoPlayer/frame").activeSelf);
         EngineHost.Run(3.2f);
         Assert.Equal("DRM", Scene);
+
+        // a chapter video while no chapter is open
+        Play("logo.mp4", "Interface", string.Empty, false, false);
+        EngineHost.Run(3.2f);
+        Assert.Equal("Interface", Scene);
     }
 }

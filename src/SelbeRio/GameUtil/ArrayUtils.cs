@@ -28,12 +28,12 @@ namespace SelbeRio.GameUtil
             for (int i = 0; i < arrToRandomize.Length; i++)
             {
                 T tmp = arrToRandomize[i];
-                // The integer upper bound is exclusive, so rnd can be any valid index, including i
-                // itself.
-                int rnd = UnityEngine.Random.Range(0, arrToRandomize.Length);
+                // The integer upper bound is exclusive, so rnd can be any index from i to the end,
+                // including i itself.
+                int rnd = UnityEngine.Random.Range(i, arrToRandomize.Length);
 
-                // Recorded so the same swaps can be replayed. Example: length 3 with draws 2, 0, 2
-                // stores [2,0,2].
+                // Recorded so the same swaps can be replayed. Example: length 3 with draws 2, 1, 2
+                // stores [2,1,2].
                 lastOrder[i] = rnd;
                 arrToRandomize[i] = arrToRandomize[rnd];
                 arrToRandomize[rnd] = tmp;
@@ -47,7 +47,7 @@ namespace SelbeRio.GameUtil
             for (int i = 0; i < listToRandomize.Count; i++)
             {
                 T tmp = listToRandomize[i];
-                int rnd = UnityEngine.Random.Range(0, listToRandomize.Count);
+                int rnd = UnityEngine.Random.Range(i, listToRandomize.Count);
 
                 lastOrder[i] = rnd;
                 listToRandomize[i] = listToRandomize[rnd];

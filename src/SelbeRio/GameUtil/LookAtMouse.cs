@@ -25,6 +25,9 @@ namespace SelbeRio.GameUtil
 		}
 
 		public void Sleep(float seconds) {
+			if( sleepRoutine != null) {
+				StopCoroutine(sleepRoutine);
+			}
 			sleepRoutine = StartCoroutine( doSleep(seconds) );
 		}
 

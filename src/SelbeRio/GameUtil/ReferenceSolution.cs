@@ -239,11 +239,13 @@ namespace SelbeRio.GameUtil.RandomizerRules
 	public class SemiRandom : IRandomizerRule<int> {
 	    int asked = 0;
 	    int min = 0;
+	    int max = 0;
 	    private int lastBlock;
 
 	    public SemiRandom(int min, int max)
 	    {
 	        this.min = min;
+	        this.max = max;
 	    }
 
 
@@ -254,7 +256,8 @@ namespace SelbeRio.GameUtil.RandomizerRules
 
 	    public bool IsBlocked(int arg)
 	    {
-	        return asked == arg;
+	        // The only number of a one-number range is never blocked.
+	        return asked == arg && min != max;
 	    }
 
 	    public void addBlock(int arg)

@@ -38,8 +38,7 @@ namespace SelbeRio.Sound {
 				addLayer (VOICE).Volume = volumeSettings.voiceVolume;
 				defaultLayer.Volume = volumeSettings.sfxVolume;
 
-				// The handler stays subscribed to the settings object even after reset discards
-				// this instance.
+				// reset unsubscribes the handler when it discards this instance.
 				volumeSettings.SettingsChanged += volumeChangeCheck;
 			} else {
 				addLayer (BACKGROUND).Volume = 0.126f;
@@ -85,6 +84,8 @@ namespace SelbeRio.Sound {
 		}
 
 		public static void reset(){
+			if (instance != null && instance.volumeSettings != null)
+				instance.volumeSettings.SettingsChanged -= instance.volumeChangeCheck;
 			instance = null;
 		}
 

@@ -48,13 +48,16 @@ namespace SelbeRio.Sound {
 		}
 
 		/// <summary>
-		/// Play returns null when the clip's layer is missing or inactive, and the subscription
-		/// below then fails.
+		/// Play returns null when the clip's layer is missing or inactive; such a clip is passed
+		/// over as if it had ended.
 		/// </summary>
 		public void PlayNext(){
 			_isPlaying = true;
 			_currentSound = SoundManager.getInstance ().Play (sounds[_currentSoundIndex], proccessor.gameObject);
-			_currentSound.SoundComplete += currentSoundDone;
+			if (_currentSound != null)
+				_currentSound.SoundComplete += currentSoundDone;
+			else
+				currentSoundDone (null);
 		}
 
 		/// <summary>
@@ -77,7 +80,8 @@ namespace SelbeRio.Sound {
 		/// </summary>
 		public void StopCurrent(){
 			_isPlaying = false;
-			_currentSound.Stop ();
+			if (_currentSound != null)
+				_currentSound.Stop ();
 		}
 
 		public void Stop(){

@@ -109,10 +109,9 @@ namespace SelbeRio.Standalone {
 						using(StreamReader sr = new StreamReader(response.GetResponseStream())){
 							char[] buffer = new char[80];
 							var actuallyRead = sr.Read (buffer, 0, buffer.Length);
-							// The whole buffer is copied, so unused slots after a short read add
-							// '\0' characters.
-							foreach(char c in buffer){
-								res += c;
+							// Only the characters read are copied.
+							for(int i = 0; i < actuallyRead; i++){
+								res += buffer[i];
 							}
 						}
 					} 

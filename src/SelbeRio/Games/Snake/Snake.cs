@@ -80,6 +80,8 @@ namespace SelbeRio.Games.Snake
 
 			if (blockGenerationMode == BlockGeneratioModes.ONE_BY_ONE)
 			{
+				// Rendered first, so the snake's cells count as taken.
+				this.Render();
 				this.addBlock();
 			}
 
@@ -325,15 +327,17 @@ namespace SelbeRio.Games.Snake
 			
 			if (obstacle.eatable) {
 				
-				this.blocks.Remove(obstacle);
-				DestroyImmediate(obstacle.gameObject);
-
 				this.addElementToEnd();
 
+				// The new block is placed while the eaten one still fills the cell the head moves
+				// into.
 				if (this.blockGenerationMode == BlockGeneratioModes.ONE_BY_ONE)
 				{
 					this.addBlock();
 				}
+
+				this.blocks.Remove(obstacle);
+				DestroyImmediate(obstacle.gameObject);
 				
 			} else 
 			{

@@ -47,13 +47,14 @@ namespace SelbeRio.Interface.InterfacePlayList
         #region BEHAVIOUR
 
         /// <summary>
-        /// Returns null once the index runs past the registered chapters.
+        /// Returns null while no chapter is active and once the index runs past the registered
+        /// chapters.
         /// </summary>
         public static ActionList currentChapter
         {
             get
             {
-                if (currentChapterIndex < chapters.Count)
+                if (currentChapterIndex >= 0 && currentChapterIndex < chapters.Count)
                 {
                     return chapters[currentChapterIndex];
                 }

@@ -157,21 +157,22 @@ namespace SelbeRio.Interface.Video {
 		}
 
 		/// <summary>
-		/// Each cleanup step has its own try block so a failure while deleting the temp file does
-		/// not stop the video from being unloaded.
+		/// The video is closed before its temp file is deleted; each cleanup step has its own try
+		/// block so a failure in one does not stop the other.
 		/// </summary>
 		void OnDestroy(){
+			try{
+				NavigationEventSystem.getInstance ().NavigationCompleteEvent -= doNavComplete;
+				CancelInvoke ();
+				StopAllCoroutines ();
+				UnloadCurrentVideo();
+			}catch{
+			}
 			if (lastTempFile != string.Empty) {
 				try{
 					File.Delete (lastTempFile);
 				}catch{
 				}
-			}
-			try{
-				CancelInvoke ();
-				StopAllCoroutines ();
-				UnloadCurrentVideo();
-			}catch{
 			}
 		}
 
@@ -435,7 +436,7 @@ namespace SelbeRio.Interface.Video {
 		void videoDone() {
 			if (config.isNonChapterVideo) {
 				loadScene (config.targetScene);
-			}else if(ActionList.currentChapter.CurrentAction.type != ActionType.DIALOG || ActionList.currentChapter.CurrentAction.subType == ActionSubType.NONE_BLOCKING_OUTRO) {
+			}else if(ActionList.currentChapter == null || ActionList.currentChapter.CurrentAction.type != ActionType.DIALOG || ActionList.currentChapter.CurrentAction.subType == ActionSubType.NONE_BLOCKING_OUTRO) {
 				//Check if we are in a chapter, and if not, just play the next scene in.
 				if (SelbeRio.Interface.InterfacePlayList.ActionList.currentChapter != null)
 					SelbeRio.Interface.InterfacePlayList.ActionList.currentChapter.ProccessAction (true);
