@@ -81,9 +81,9 @@ public class BrarilinCrushElement : CrushCandyElement
 
             this.transform.DOMove(new Vector3(0, -3.65f), 0.7f);
 
-            // type - 4 picks the path, so types 5 to 12 map onto the eight entries; a higher type
+            // type - 5 picks the path, so types 5 to 12 map onto the eight entries; a higher type
             // would fall outside the array.
-            this.transform.DOPath(catPaths[type - 4], 2, PathType.CatmullRom, PathMode.TopDown2D, 10).OnComplete(doneMove);
+            this.transform.DOPath(catPaths[type - 5], 2, PathType.CatmullRom, PathMode.TopDown2D, 10).OnComplete(doneMove);
             this.transform.DOScale(Vector3.zero, 2).SetEase(Ease.Linear);
 
             return true;

@@ -211,7 +211,7 @@ public class Crush : MainGameScript
                         this.selectCell(null);
 
                     }
-                    else if (grid.isNeighbor(candy.position, selectedCandy.position))
+                    else if (candy.movable && grid.isNeighbor(candy.position, selectedCandy.position))
                     {
                         // Tests whether the selected candy, placed at the clicked cell, lines up
                         // with that cell's neighbours in any direction.
@@ -466,7 +466,7 @@ public class Crush : MainGameScript
                     candy.isFalling = true;
 
                     CrushCandyElement temp2 = candy;
-                    candy.transform.DOBlendableMoveBy(Vector3.zero - candy.transform.localPosition, timeCalc.calcTime(candy.transform.localPosition, Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { this.doneFall(temp2); });
+                    candy.transform.DOBlendableLocalMoveBy(Vector3.zero - candy.transform.localPosition, timeCalc.calcTime(candy.transform.localPosition, Vector3.zero)).SetEase(Ease.Linear).OnComplete(() => { this.doneFall(temp2); });
                 }
             }
 

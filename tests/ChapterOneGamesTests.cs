@@ -75,6 +75,12 @@ public class ChapterOneGamesTests : FreshWorld {
         Crush crush = CrushBoard(1, 1, 1);
         int popped = crush.popCount;
         CrushCandyElement[] line = { Candy(crush, 0, 0), Candy(crush, 1, 1), Candy(crush, 2, 1) };
+        // A neighbour that is not movable is not swapped, even where the swap would make a line.
+        Candy(crush, 0, 1).movable = false;
+        Click(crush.grid[0][0]);
+        Click(crush.grid[0][1]);
+        Assert.Same(line[0], Candy(crush, 0, 0));
+        Candy(crush, 0, 1).movable = true;
         Click(crush.grid[0][0]);
         Click(crush.grid[0][1]);
         EngineHost.Run(0.4f);
@@ -106,6 +112,8 @@ public class ChapterOneGamesTests : FreshWorld {
         Assert.Null(crush.selectedCandy);
         Assert.Equal(popped, crush.popCount);
 
+        // On a scaled board a dropped candy still ends on the centre of its new cell.
+        crush.grid.transform.localScale = new Vector3(0.5f, 0.5f, 1);
         for (int c = 1; c < 5; c++) {
             Candy(crush, 3, c).type = 1;
         }
@@ -114,8 +122,16 @@ public class ChapterOneGamesTests : FreshWorld {
         Assert.Equal(popped + 4, crush.popCount);
         EngineHost.Run(2f);
         Assert.Same(above, Candy(crush, 3, 1));
+        Assert.Equal(0f, above.transform.localPosition.y, 3);
         Assert.Same(top, Candy(crush, 1, 4));
         Assert.NotNull(Candy(crush, 0, 4));
+
+        // A piece of the highest type (12) leaves the bottom row along the last path.
+        CrushCandyElement leaving = Candy(crush, 5, 0);
+        leaving.type = 12;
+        EngineHost.Run(2.5f);
+        Assert.True(leaving == null);
+        Assert.NotNull(Candy(crush, 5, 0));
     }
 
     [Fact]
