@@ -265,8 +265,7 @@ public class FindTheCaveExit : MainGameScript
     {
         canClick = false;
         Debug.Log("RAN OUT OF TIME");
-        // After the last life is lost this method still goes on to reset the HUD and put a new
-        // question after die(0).
+        // After the last life is lost the game ends here, with no new question.
         if (lifeHud.decreaseLifes() == 0)
         {
             canClick = false;
@@ -274,6 +273,7 @@ public class FindTheCaveExit : MainGameScript
             clockArrow.DOKill();
             Debug.Log("END GAME BAD");
             die(0);
+            return;
         }
 
         isHudOpen = false;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using SelbeRio.GameUtil;
 using SelbeRio.Interface;
+using SelbeRio.Interface.InterfacePlayList;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,14 @@ public class ChapterOneSecondHalfTests : FreshWorld {
         Assert.Equal(3, game.lifeHud._currentLifes);
         Play("wait 1.5");
         Assert.Equal(2, game.lifeHud._currentLifes);
+
+        // Started from a chapter (here one without the outro's navigation), the clock taking the
+        // last life ends the game: no new round opens the exits.
+        ActionList.AddCapitol(new List<InterfaceAction> { new InterfaceAction(ActionType.CHAPTER, "cap1game6"), new InterfaceAction(ActionType.NONE, "none") });
+        ActionList.currentChapterIndex = 0;
+        Play(CaveExit(false), "wait 20");
+        Assert.Equal("c1o6b.mp4", Outro());
+        Assert.False(game.canClickAnswer);
     }
 
     #endregion
