@@ -147,9 +147,8 @@ public class MakeDesert : MainGameScript
                             // The dessert copies the sprite index of the recipe item, so the built
                             // dessert shows the same variant the recipe showed.
                             desertSeq.setCurrentSpriteIndex((int)itemSeq.CurrentSpriteIndex);
-                            recipeItemIndex++;
                         }
-                        
+                        recipeItemIndex++;
                     }
                     else if (itemName == "star" || itemName == "planet")
                     {

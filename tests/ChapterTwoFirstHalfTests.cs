@@ -191,6 +191,16 @@ public class ChapterTwoFirstHalfTests : FreshWorld {
 
         Run("wait 2", "click recipe(Clone)", "click MakeDesert/form/heart");
         Assert.Equal("c0o2b.mp4", Outro());
+
+        // Seed 3: a cake with pink cream, three stars and a cherry; a dessert cherry with a sprite
+        // sequence, for the recipe's without one, still counts as placed.
+        Random.InitState(3);
+        Load("cap2game2");
+        EngineHost.FindPath("MakeDesert/desert/cake/items/cherry").AddComponent<SimpleSpriteSequence>();
+        Run("wait 1", "click recipe(Clone)", "click MakeDesert/form/round", "wait 1", "click MakeDesert/desert/cake/leftShelf/cream_pink",
+            "click MakeDesert/rightShelf/star", "click MakeDesert/rightShelf/star", "click MakeDesert/rightShelf/star", "click MakeDesert/desert/cake/leftShelf/cherry");
+        Assert.NotNull(Object.FindObjectOfType<SelbeRio.Events.ParticleSystemCleaner>());
+        Assert.Equal(3, Lives());
     }
 
     #endregion
