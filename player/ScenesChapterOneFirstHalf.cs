@@ -111,7 +111,7 @@ public static partial class Scenes {
     }
 
     /// <summary>The question, three answer boxes (each question's answer in a good and two bad
-    /// forms), the red button, the opponent's head and hand, both light bulbs and scores.</summary>
+    /// forms), the red button, the opponent's head and hand, both light bulbs and four-digit scores.</summary>
     public static void QuizScene() {
         Build.Camera();
         GameObject root = Build.Root("QuestionAndAnswer");
@@ -134,11 +134,14 @@ public static partial class Scenes {
         game.redButtonTransform = game.redButton.transform;
         game.playerLightBulb = Build.Sequence(root, "playerBulb", -2, -1, "off", "on");
         game.aliLightBulb = Build.Sequence(root, "aliBulb", 2, -1, "off", "on");
-        game.playerScoreNumbers = new[] { Build.Sequence(root, "playerScore", -3, 4, Build.Names("d", 10)) };
-        game.aliScoreNumbers = new[] { Build.Sequence(root, "aliScore", 3, 4, Build.Names("d", 10)) };
+        game.playerScoreNumbers = new SimpleSpriteSequence[4];
+        game.aliScoreNumbers = new SimpleSpriteSequence[4];
+        for (int i = 0; i < 4; i++) {
+            game.playerScoreNumbers[i] = Build.Sequence(root, "playerScore" + i, 0.6f * i - 4.8f, 4, Build.Names("d", 10));
+            game.aliScoreNumbers[i] = Build.Sequence(root, "aliScore" + i, 0.6f * i + 1.2f, 4, Build.Names("d", 10));
+        }
         game.clockArrow = Build.Picture(root, "clockArrow", 0, 1).transform;
         game.answerBoxShrinkScale = new Vector3(0.8f, 0.8f, 1);
-        game.pointsToGive = 1;
         Build.Close(root);
         Build.Done();
     }

@@ -183,11 +183,13 @@ public class QuestionAndAnswer : MainGameScript
 
     private void UpdateScoreSequences(SimpleSpriteSequence[] scoreNumbers, int score)
     {
-        // Only the last digit sprite is updated and the value is capped at 9, so a score of 600
-        // shows 9.
-        if (score > 9)
-            score = 9;
-        scoreNumbers[scoreNumbers.Length - 1].setCurrentSpriteIndex(score);
+        // Each digit sprite shows one digit of the score, the last one the units, so a score of
+        // 600 on four digits shows 0600.
+        for (int i = scoreNumbers.Length - 1; i >= 0; i--)
+        {
+            scoreNumbers[i].setCurrentSpriteIndex(score % 10);
+            score /= 10;
+        }
     }
 
     void putQ()
@@ -395,7 +397,8 @@ public class QuestionAndAnswer : MainGameScript
     {
         Debug.Log("RAN OUT OF TIME");
         sManager.Play(badFXClip);
-        // A timeout costs a life and moves to a new question without an answer.
+        // A timeout costs a life and ends the question without an answer: no one may still
+        // answer it or press for it, and EndTurn moves on or, after the last one, ends the game.
         if (lifeHud.decreaseLifes() == 0)
         {
             canClick = false;
@@ -406,7 +409,9 @@ public class QuestionAndAnswer : MainGameScript
         }
         else
         {
-            putQ();
+            canClick = false;
+            CancelInvoke();
+            EndTurn();
         }
     }
 }

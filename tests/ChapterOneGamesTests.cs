@@ -278,7 +278,7 @@ public class ChapterOneGamesTests : FreshWorld {
             EngineHost.Run(1.1f);
         }
         Assert.Equal("c0o4g.mp4", Outro());
-        Assert.Equal(7u, game.playerScoreNumbers[0].CurrentSpriteIndex);
+        Assert.Equal(new uint[] { 4, 2, 0, 0 }, game.playerScoreNumbers.Select(n => n.CurrentSpriteIndex));
     }
 
     [Fact]
@@ -297,18 +297,19 @@ public class ChapterOneGamesTests : FreshWorld {
                 EngineHost.Run(4.3f);
                 SimpleSpriteSequence kept = game.answers.Single(a => a.transform.position.x < 7);
                 Assert.NotSame(wrong, kept);
-                Assert.Equal(kept == Answer(game, true) ? 1u : 0u, game.aliScoreNumbers[0].CurrentSpriteIndex);
+                Assert.Equal(kept == Answer(game, true) ? 6u : 0u, game.aliScoreNumbers[1].CurrentSpriteIndex);
             }
         }
         Assert.Equal("c0o4b.mp4", Outro());
 
         // Seed 6: the opponent presses first and answers right, next round wrong; the player's
-        // pay-back runs out of time, which costs one heart and no more.
+        // pay-back runs out of time, which costs one heart and no more and leaves no answer open.
         UnityEngine.Random.InitState(6);
         Load("cap1game4");
         game = Object.FindObjectOfType<QuestionAndAnswer>();
-        RunUntil(() => game.aliScoreNumbers[0].CurrentSpriteIndex == 1);
+        RunUntil(() => game.aliScoreNumbers[1].CurrentSpriteIndex == 6);
         RunUntil(() => Hearts() == 2);
+        Assert.False(game.canClick);
         EngineHost.Run(15f);
         Assert.Equal(2, Hearts());
 
@@ -318,6 +319,14 @@ public class ChapterOneGamesTests : FreshWorld {
         EngineHost.Run(0.3f);
         Click(Answer(game, true));
         EngineHost.Run(1.1f);
+        Assert.Equal("c0o4g.mp4", Outro());
+
+        // A timeout on the last question ends the game (here a tie at 0).
+        Load("cap1game4");
+        game = Object.FindObjectOfType<QuestionAndAnswer>();
+        game.toAsk = 1;
+        game.clockTime = 5;
+        RunUntil(() => Hearts() == 2);
         Assert.Equal("c0o4g.mp4", Outro());
     }
     #endregion
