@@ -212,6 +212,16 @@ public class SwapPuzzle : MainGameScript
             pc.originalParent = null;
         }
         badPictures.Clear();
+        // A picture still selected at the submit belongs to the old round: it is shown unselected
+        // again and the next round starts with none.
+        SimpleSpriteSequence selected = sidePictureSelected != null ? sidePictureSelected : normalPictureSelected;
+        if (selected != null)
+        {
+            SpriteRenderer sr = selected.CurrentSprite.GetComponent<SpriteRenderer>();
+            sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, 1.0f);
+        }
+        sidePictureSelected = null;
+        normalPictureSelected = null;
 
         // Side positions are drawn without repeats within a round, so the draw must be reset
         // before the next six pictures are placed.

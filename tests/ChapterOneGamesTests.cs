@@ -221,9 +221,13 @@ public class ChapterOneGamesTests : FreshWorld {
         Assert.Equal(1, game.grids.Count(g => g.gameObject.activeSelf));
         Assert.Equal(6, Object.FindObjectsOfType<PictureController>().Count(p => p.isSidePicture));
         SolveSwapPuzzle(game);
+        // A picture still selected at the submit does not carry into the next grid.
+        GameObject selected = game.grids.First(g => g.gameObject.activeSelf)[0][0];
+        Click(selected);
         Click(game.sendButton);
         EngineHost.Run(1.1f);
         Assert.Null(Outro());
+        Assert.Equal(1f, selected.GetComponent<SimpleSpriteSequence>().CurrentSprite.GetComponent<SpriteRenderer>().color.a);
         SolveSwapPuzzle(game);
         Click(game.sendButton);
         EngineHost.Run(1.1f);
