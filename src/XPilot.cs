@@ -196,7 +196,7 @@ public class XPilot : MonoBehaviour
                 // Step count is the chosen number's sprite index plus one: index 2 with multiplier
                 // 1 moves 3 cells. bombX is the row, so "up" lowers it and "down" raises it.
                 bombX -= arrowNumber * ((int)commandNumbers[currentCommandCount].CurrentSpriteIndex + 1);
-                if (bombX < 0)
+                if (bombX < 0 || bombY >= grid[bombX].elements.Length)
                 {
                     BadMoveBomb(bomb.position.x, outOfGridTop);
                 }
@@ -208,7 +208,7 @@ public class XPilot : MonoBehaviour
             case "right":
                 bombY += arrowNumber * ((int)commandNumbers[currentCommandCount].CurrentSpriteIndex + 1);
                 // The bound is checked against the length of the current row, so rows may differ
-                // in length.
+                // in length; up and down check the column against the new row's length too.
                 if (bombY >= grid[bombX].elements.Length)
                 {
                     BadMoveBomb(outOfGridRight, bomb.position.y);
@@ -220,7 +220,7 @@ public class XPilot : MonoBehaviour
                 break;
             case "down":
                 bombX += arrowNumber * ((int)commandNumbers[currentCommandCount].CurrentSpriteIndex + 1);
-                if (bombX >= grid.Length)
+                if (bombX >= grid.Length || bombY >= grid[bombX].elements.Length)
                 {
                     BadMoveBomb(bomb.position.x, outOfGridDown);
                 }

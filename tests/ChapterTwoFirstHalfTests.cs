@@ -282,5 +282,17 @@ public class ChapterTwoFirstHalfTests : FreshWorld {
         Assert.Equal("c0o4b.mp4", Outro());
     }
 
+    [Fact]
+    public void XPilotBombIsLostPastTheEndOfAShorterRow() {
+        Load("cap2game4");
+        XPilot level = Object.FindObjectOfType<XPilot>();
+        foreach (GameObject cell in level.grid[0].elements.Skip(2)) {
+            Object.Destroy(cell);
+        }
+        level.grid[0].elements = level.grid[0].elements.Take(2).ToArray();
+        Run("click level1(Clone)/right", "click level1(Clone)/n3", "wait 1", "click level1(Clone)/up", "click level1(Clone)/n3", "wait 2");
+        Assert.Equal(2, Lives());
+    }
+
     #endregion
 }
