@@ -197,14 +197,14 @@ public class TileMahjong : MonoBehaviour
     }
 
     /// <summary>
-    /// Selection happens on pointer enter, not press.
+    /// Selection happens on a click, not on the pointer passing over a tile.
     /// </summary>
     void Tile0Clicked(GameObject target, MouseEventType type)
     {
         if (!canClick)
             return;
 
-        if (type == MouseEventType.ENTER)
+        if (type == MouseEventType.CLICK)
         {
             DoClickStuff(0, target);
         }
@@ -215,7 +215,7 @@ public class TileMahjong : MonoBehaviour
         if (!canClick)
             return;
 
-        if (type == MouseEventType.ENTER)
+        if (type == MouseEventType.CLICK)
         {
             DoClickStuff(1, target);
         }

@@ -174,12 +174,12 @@ public class ChapterOneSecondHalfTests : FreshWorld {
     [Fact]
     public void MahjongIsWonByMatchingEveryPairOfBothLevels() {
         Start("cap1game8");
-        Play("hover " + Level1 + "1/r0/c0/tile", "hover " + Level1 + "1/r0/c1/tile",
-            "hover " + Level1 + "0/r0/c0/tile", "hover " + Level1 + "0/r0/c1/tile", "hover " + Level1 + "0/r0/c2/tile", "hover " + Level1 + "0/r0/c3/tile", "wait 1.2");
+        Play("click " + Level1 + "1/r0/c0/tile", "click " + Level1 + "1/r0/c1/tile",
+            "click " + Level1 + "0/r0/c0/tile", "click " + Level1 + "0/r0/c1/tile", "click " + Level1 + "0/r0/c2/tile", "click " + Level1 + "0/r0/c3/tile", "wait 1.2");
         Assert.Null(At("level1(Clone)"));
         string level2 = "level2(Clone)/layer";
-        Play("hover " + level2 + "1/r0/c0/tile", "hover " + level2 + "0/r0/c2/tile",
-            "hover " + level2 + "0/r0/c0/tile", "hover " + level2 + "0/r0/c1/tile", "wait 1.2");
+        Play("click " + level2 + "1/r0/c0/tile", "click " + level2 + "0/r0/c2/tile",
+            "click " + level2 + "0/r0/c0/tile", "click " + level2 + "0/r0/c1/tile", "wait 1.2");
         Assert.Equal("c0o8g.mp4", Outro());
     }
 
@@ -191,24 +191,27 @@ public class ChapterOneSecondHalfTests : FreshWorld {
         Assert.False(closed.GetComponent<BoxCollider2D>().enabled);
         Assert.False(closed.GetComponent<TileController>().clickable);
 
-        Play("hover " + Level1 + "0/r0/c3/tile", "hover TileMahjong/close", "hover " + Level1 + "0/r0/c3/tile");
+        Play("click " + Level1 + "0/r0/c3/tile", "click " + Level1 + "0/r0/c3/tile");
         Assert.False(At(Level1 + "0/r0/c3/tile/highlight").activeSelf);
+        // The pointer passing over a tile selects nothing; a click does.
         Play("hover " + Level1 + "1/r0/c0/tile");
+        Assert.False(At(Level1 + "1/r0/c0/tile/highlight").activeSelf);
+        Play("click " + Level1 + "1/r0/c0/tile");
         Assert.True(At(Level1 + "1/r0/c0/tile/highlight").activeSelf);
-        Play("hover " + Level1 + "0/r0/c2/tile");
+        Play("click " + Level1 + "0/r0/c2/tile");
         Assert.Equal(4, lives._currentLifes);
         Assert.False(At(Level1 + "1/r0/c0/tile/highlight").activeSelf);
 
-        Play("hover " + Level1 + "1/r0/c1/tile", "hover " + Level1 + "1/r0/c0/tile");
+        Play("click " + Level1 + "1/r0/c1/tile", "click " + Level1 + "1/r0/c0/tile");
         Assert.False(At(Level1 + "1/r0/c0/tile").activeSelf);
         Assert.True(closed.GetComponent<BoxCollider2D>().enabled);
         Assert.True(closed.GetComponent<TileController>().clickable);
         Assert.Equal(4, lives._currentLifes);
 
-        Play("hover " + Level1 + "0/r0/c0/tile", "hover " + Level1 + "0/r0/c3/tile");
+        Play("click " + Level1 + "0/r0/c0/tile", "click " + Level1 + "0/r0/c3/tile");
         Assert.NotEqual(closed.GetComponent<TileController>().symbol, At(Level1 + "0/r0/c3/tile").GetComponent<TileController>().symbol);
         Assert.Equal(3, lives._currentLifes);
-        Play("hover " + Level1 + "0/r0/c2/tile", "hover " + Level1 + "0/r0/c3/tile");
+        Play("click " + Level1 + "0/r0/c2/tile", "click " + Level1 + "0/r0/c3/tile");
         Assert.False(At(Level1 + "0/r0/c2/tile").activeSelf);
         Assert.Equal(3, lives._currentLifes);
     }
