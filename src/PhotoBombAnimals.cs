@@ -127,8 +127,9 @@ public class PhotoBombAnimals : MainGameScript
     private void AnimalChosenController_AnimalMoved()
     {
         // When an animal moves, the camera freezes for cameraWaitTime seconds so the player can
-        // see it.
+        // see it; the wait of an earlier move is dropped so it cannot end this freeze early.
         canCameraMove = false;
+        StopAllCoroutines();
         StartCoroutine(RestartCameraMove(cameraWaitTime));
     }
 
