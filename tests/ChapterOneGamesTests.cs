@@ -75,6 +75,12 @@ public class ChapterOneGamesTests : FreshWorld {
         Crush crush = CrushBoard(1, 1, 1);
         int popped = crush.popCount;
         CrushCandyElement[] line = { Candy(crush, 0, 0), Candy(crush, 1, 1), Candy(crush, 2, 1) };
+        // A neighbour that is not movable is not swapped, even where the swap would make a line.
+        Candy(crush, 0, 1).movable = false;
+        Click(crush.grid[0][0]);
+        Click(crush.grid[0][1]);
+        Assert.Same(line[0], Candy(crush, 0, 0));
+        Candy(crush, 0, 1).movable = true;
         Click(crush.grid[0][0]);
         Click(crush.grid[0][1]);
         EngineHost.Run(0.4f);
@@ -106,6 +112,8 @@ public class ChapterOneGamesTests : FreshWorld {
         Assert.Null(crush.selectedCandy);
         Assert.Equal(popped, crush.popCount);
 
+        // On a scaled board a dropped candy still ends on the centre of its new cell.
+        crush.grid.transform.localScale = new Vector3(0.5f, 0.5f, 1);
         for (int c = 1; c < 5; c++) {
             Candy(crush, 3, c).type = 1;
         }
@@ -114,8 +122,16 @@ public class ChapterOneGamesTests : FreshWorld {
         Assert.Equal(popped + 4, crush.popCount);
         EngineHost.Run(2f);
         Assert.Same(above, Candy(crush, 3, 1));
+        Assert.Equal(0f, above.transform.localPosition.y, 3);
         Assert.Same(top, Candy(crush, 1, 4));
         Assert.NotNull(Candy(crush, 0, 4));
+
+        // A piece of the highest type (12) leaves the bottom row along the last path.
+        CrushCandyElement leaving = Candy(crush, 5, 0);
+        leaving.type = 12;
+        EngineHost.Run(2.5f);
+        Assert.True(leaving == null);
+        Assert.NotNull(Candy(crush, 5, 0));
     }
 
     [Fact]
@@ -205,9 +221,13 @@ public class ChapterOneGamesTests : FreshWorld {
         Assert.Equal(1, game.grids.Count(g => g.gameObject.activeSelf));
         Assert.Equal(6, Object.FindObjectsOfType<PictureController>().Count(p => p.isSidePicture));
         SolveSwapPuzzle(game);
+        // A picture still selected at the submit does not carry into the next grid.
+        GameObject selected = game.grids.First(g => g.gameObject.activeSelf)[0][0];
+        Click(selected);
         Click(game.sendButton);
         EngineHost.Run(1.1f);
         Assert.Null(Outro());
+        Assert.Equal(1f, selected.GetComponent<SimpleSpriteSequence>().CurrentSprite.GetComponent<SpriteRenderer>().color.a);
         SolveSwapPuzzle(game);
         Click(game.sendButton);
         EngineHost.Run(1.1f);
@@ -262,7 +282,7 @@ public class ChapterOneGamesTests : FreshWorld {
             EngineHost.Run(1.1f);
         }
         Assert.Equal("c0o4g.mp4", Outro());
-        Assert.Equal(7u, game.playerScoreNumbers[0].CurrentSpriteIndex);
+        Assert.Equal(new uint[] { 4, 2, 0, 0 }, game.playerScoreNumbers.Select(n => n.CurrentSpriteIndex));
     }
 
     [Fact]
@@ -281,18 +301,19 @@ public class ChapterOneGamesTests : FreshWorld {
                 EngineHost.Run(4.3f);
                 SimpleSpriteSequence kept = game.answers.Single(a => a.transform.position.x < 7);
                 Assert.NotSame(wrong, kept);
-                Assert.Equal(kept == Answer(game, true) ? 1u : 0u, game.aliScoreNumbers[0].CurrentSpriteIndex);
+                Assert.Equal(kept == Answer(game, true) ? 6u : 0u, game.aliScoreNumbers[1].CurrentSpriteIndex);
             }
         }
         Assert.Equal("c0o4b.mp4", Outro());
 
         // Seed 6: the opponent presses first and answers right, next round wrong; the player's
-        // pay-back runs out of time, which costs one heart and no more.
+        // pay-back runs out of time, which costs one heart and no more and leaves no answer open.
         UnityEngine.Random.InitState(6);
         Load("cap1game4");
         game = Object.FindObjectOfType<QuestionAndAnswer>();
-        RunUntil(() => game.aliScoreNumbers[0].CurrentSpriteIndex == 1);
+        RunUntil(() => game.aliScoreNumbers[1].CurrentSpriteIndex == 6);
         RunUntil(() => Hearts() == 2);
+        Assert.False(game.canClick);
         EngineHost.Run(15f);
         Assert.Equal(2, Hearts());
 
@@ -302,6 +323,14 @@ public class ChapterOneGamesTests : FreshWorld {
         EngineHost.Run(0.3f);
         Click(Answer(game, true));
         EngineHost.Run(1.1f);
+        Assert.Equal("c0o4g.mp4", Outro());
+
+        // A timeout on the last question ends the game (here a tie at 0).
+        Load("cap1game4");
+        game = Object.FindObjectOfType<QuestionAndAnswer>();
+        game.toAsk = 1;
+        game.clockTime = 5;
+        RunUntil(() => Hearts() == 2);
         Assert.Equal("c0o4g.mp4", Outro());
     }
     #endregion
